@@ -15,7 +15,7 @@ namespace UnityEngine
 	{
 		Transform parentTransform;
 		internal List<Transform> children = new List<Transform>();
-		public Vector3 localPosition;
+		Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
@@ -147,8 +147,8 @@ namespace UnityEngine
 	public struct MatchTargetWeightMask
 	{
 		public Vector3 positionXYZWeight;
-		public float rotationWeight;
-		public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight) { this.positionXYZWeight = positionXYZWeight; this.rotationWeight = rotationWeight; }
+		// Rotations are not matched here.
+		public MatchTargetWeightMask(Vector3 positionXYZWeight, float rotationWeight) { this.positionXYZWeight = positionXYZWeight; }
 	}
 
 	// Parameters by hash; the state is "Misc n" while MiscIndex is n >= 0, else "Default". Root

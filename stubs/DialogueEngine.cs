@@ -32,7 +32,6 @@ public class crDialogueKey
 public class crDialogueLine
 {
 	public int id, who;
-	public bool isChoice;
 	public crList<string> line = new crList<string>();
 	public crList<int> next = new crList<int>();
 	public List<crDialogueReq> requirements = new List<crDialogueReq>();
@@ -111,7 +110,7 @@ public abstract class _crDialogue : MonoBehaviour
 
 	public void addLine(int id, bool isChoice)
 	{
-		currentLine = new crDialogueLine { id = id, isChoice = isChoice };
+		currentLine = new crDialogueLine { id = id };
 		currentLine.next.Add(id + 1);
 		lines.Add(currentLine);
 		lastIdCreated = id;
