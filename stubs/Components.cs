@@ -8,7 +8,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
+	// The scripts move and turn things in their own space only.
+	public enum Space { Self }
 
 	// Parent, children and a pose; no scale, but a stored localScale.
 	public sealed class Transform : Component
@@ -25,6 +26,7 @@ namespace UnityEngine
 			set { localPosition = parent == null ? value : Quaternion.Inverse(parent.rotation) * (value - parent.position); }
 		}
 
+		// Multiplying gives a unit quaternion, also for a localRotation never set.
 		public Quaternion rotation
 		{
 			get { return parent == null ? localRotation * Quaternion.identity : parent.rotation * localRotation; }
@@ -53,12 +55,11 @@ namespace UnityEngine
 
 		public Transform Find(string name) { return children.Find(c => c.name == name); }
 		public Vector3 InverseTransformPoint(Vector3 position) { return Quaternion.Inverse(rotation) * (position - this.position); }
-		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? rotation * translation : translation; }
+		public void Translate(Vector3 translation, Space relativeTo) { position += rotation * translation; }
 		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z, Space.Self); }
 		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
 		{
-			Quaternion turn = Quaternion.Euler(xAngle, yAngle, zAngle);
-			rotation = relativeTo == Space.Self ? rotation * turn : turn * rotation;
+			rotation = rotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 	}
 
