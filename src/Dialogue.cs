@@ -230,6 +230,8 @@ public class Dialogue : _crDialogue
 			
 			// A bare tag gets the next id in sequence.
 			if(line=="[line]" || line == "[choice]") line+="\t"+(lastIdCreated+1); //temp solution to prevent a syntax error
+			// Trim drops the tab of an empty [who], which reuses the previous speaker.
+			if(line=="[who]") line+="\t";
 			
 			// A bracketed line without "]<TAB>" is logged and skipped, except for [actors].
 			if(line[0] == '[' && line.IndexOf("]\t") == -1 && line.ToLower().IndexOf("[actors]") == -1)
@@ -238,7 +240,7 @@ public class Dialogue : _crDialogue
 				continue;
 			}
 			tokens = line.Split("\t"[0]);
-			if(tokens.Length > 1) tokens[0] = tokens[0].ToLower();
+			tokens[0] = tokens[0].ToLower();
 
 			string command = tokens[0].Trim();
 

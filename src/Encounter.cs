@@ -21,7 +21,7 @@ public class Encounter : MonoBehaviour {
 		if(sphere)
 			sphere.isTrigger = true;
 		// Fires once at start with a null agent, so handlers must accept null.
-		if(!triggerOnExit && !triggerOnNPC && triggerAfterTime > 0)
+		if(!triggerOnExit && !triggerOnEntrance && triggerAfterTime > 0)
 		{
 			StartCoroutine(DelayedInteract(null));
 		}

@@ -249,8 +249,8 @@ public class NPCController : MonoBehaviour {
 	}
 	
 	public void DialogueEnded(Dialogue dialogue){
-	 // Only the owner resumes here, so NPCs paused by pauseAllNPCs stay in dialogue afterwards.
-	 if(dialogue.parent == gameObject){
+	 // The owner, and the NPCs that pauseAllNPCs paused, resume here.
+	 if(dialogue.pauseAllNPCs || dialogue.parent == gameObject){
 	  print("resuming npc");
 	  inDialogue = false;
 	  navAgent.Resume();

@@ -34,12 +34,11 @@ public class Persistent : MonoBehaviour {
 		  
 		 }else{
 		  Destroy(gameObject);
+		  return;
 		 }
 		 
 		 
 		 
-		 // This runs even on the duplicate, and it writes to its own keys field, which is unset on
-		 // that copy.
 		 keys.setValue("gameStarted",0);
 		
 		}

@@ -82,12 +82,14 @@ public class SwingingDoor : MonoBehaviour {
 	  if(localPosOfAgent.z < 0){
 	   print("trying to open");
 	      LeanTween.rotateLocal(gameObject, new Vector3(0, openRange, 0), openTime, easeType);
+	      StopAllCoroutines();
 	      StartCoroutine(WaitAndShut());
 	      openClockwise = true;
 	    
 	  
 	  }else{
 	    LeanTween.rotateLocal(gameObject, new Vector3(0, -openRange, 0), openTime, easeType);
+	    StopAllCoroutines();
 	    StartCoroutine(WaitAndShut());
 	    openCClockwise = true;
 	  }
@@ -109,17 +111,18 @@ public class SwingingDoor : MonoBehaviour {
 	  // The forced opens leave both direction flags false, so Interact treats the door as closed
 	  // until WaitAndShut.
 	  LeanTween.rotateLocal(gameObject, new Vector3(0, openRange), openTime, easeType);
+	  StopAllCoroutines();
 	  StartCoroutine(WaitAndShut());
 	}
 	
 	public void ForceOpenCClockwise(){
 	  LeanTween.rotateLocal(gameObject, new Vector3(0, -openRange), openTime, easeType);
+	  StopAllCoroutines();
 	  StartCoroutine(WaitAndShut());
 	}
 	
 	IEnumerator WaitAndShut(){
-	// Each open starts its own shut timer. An earlier timer can close a door that was reopened
-	// later.
+	// Each open stops the earlier shut timer and starts its own.
 	yield return new WaitForSeconds(waitAndShut);
 	LeanTween.rotateLocal(gameObject, new Vector3(0, 0), openTime, easeType);
 	openClockwise = false;

@@ -14,13 +14,13 @@ public class Timer : MonoBehaviour {
 	   TimeSpan timeElapsed = DateTime.Now.Subtract(startTime);
        // One tick is 100 ns, so 15,000,000 ticks is 1.5 s.
        float timeElapsedAsSeconds = timeElapsed.Ticks / (float)TimeSpan.TicksPerSecond; // Ticks are 100 nano secinds eac
-       // This is wall-clock time between LateUpdates, not scaled game time. Reset without zeroing
-       // lastFrameEnd gives one negative delta.
+       // This is wall-clock time between LateUpdates, not scaled game time.
        _deltaTime = timeElapsedAsSeconds - lastFrameEnd;
        lastFrameEnd = timeElapsedAsSeconds;
     }
   public static void Reset(){
    startTime = DateTime.Now;
+   lastFrameEnd = 0;
   }
   public static float ElapsedSeconds(){
     TimeSpan timeElapsed = DateTime.Now.Subtract(startTime);

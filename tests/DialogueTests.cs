@@ -43,18 +43,22 @@ public class DialogueTests : World
 		Waypoint desk = Scene.Waypoint("Desk", 1, 0, 0), hall = Scene.Waypoint("Hall", 1, 20, 0);
 		Scene.Link(desk, hall);
 		NPCController npc = Scene.Npc("Manager", 1, 0, desk.transform, "manager");
+		NPCController bystander = Scene.Npc("Valet", -3, 0, hall.transform, "manager");
 		npc.GetComponent<Dialogue>().disableDismissal = true;
+		npc.GetComponent<Dialogue>().pauseAllNPCs = true;
 		Run(0.1f);
 		Talk();
-		Vector3 npcAt = npc.transform.position, playerAt = player.transform.position;
+		Vector3 npcAt = npc.transform.position, playerAt = player.transform.position, bystanderAt = bystander.transform.position;
 		Input.mousePosition = new Vector3(512, 500, 0);
 		Hold(KeyCode.Mouse0, 0.5f);
 		Assert.True(WorldGUI.dialoguePanel.IsShowing);
 		Assert.Equal(npcAt, npc.transform.position);
 		Assert.Equal(playerAt, player.transform.position);
+		Assert.Equal(bystanderAt, bystander.transform.position);
 		WorldGUI.dialoguePanel.Dismiss();
 		Hold(KeyCode.Mouse0, 0.5f);
 		Assert.NotEqual(npcAt, npc.transform.position);
+		Assert.NotEqual(bystanderAt, bystander.transform.position);
 		Assert.NotEqual(playerAt, player.transform.position);
 	}
 
@@ -63,7 +67,7 @@ public class DialogueTests : World
 	{
 		string words = string.Join(" ", Enumerable.Repeat("abcde", 10));
 		string lines = string.Join("\n", Enumerable.Range(1, 24).Select(i => "line " + i));
-		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "dialogue", "long.txt"), "[actors]\nClerk\tclerk.png\n[line]\t0\n[who]\t0\n" + words + "\n" + lines);
+		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "dialogue", "long.txt"), "[Actors]\nClerk\tclerk.png\n[line]\t0\n[who]\t0\n" + words + "\n" + lines);
 		Scene scene = Lobby();
 		scene.manager.GetComponent<Dialogue>().fileName = "long";
 		Talk();
@@ -142,10 +146,14 @@ public class DialogueTests : World
 			Assert.Equal(2, loaded.doorKeys.getValue("Lobby3"));
 			Assert.Equal(new[] { "itemLamp", "ITEMKey" }, loaded.GetItemKeys().ConvertAll(k => k.getName()));
 			Run(1);
+			TextWriter errors = new StringWriter(), stderr = Console.Error;
+			Console.SetError(errors);
 			Persistent copy = Scene.Place<Persistent>("Copy", 0, 0);
+			Console.SetError(stderr);
 			Run(0.05f);
 			Assert.True(copy == null);
 			Assert.Same(loaded, Persistent.data);
+			Assert.Empty(errors.ToString());
 		}
 		finally
 		{

@@ -93,6 +93,10 @@ public class EngineJobTests : World
 	{
 		List<Transform> met = new List<Transform>();
 		Scene.Place<Encounter>("Alarm", 0, 0, e => e.triggerAfterTime = 2).Interact += agent => met.Add(agent);
+		Scene.Place<Encounter>("Doorway", 9, 0, e => {
+			e.triggerOnEntrance = true;
+			e.triggerAfterTime = 2;
+		}).Interact += agent => met.Add(agent);
 		Run(1.8f);
 		Assert.Empty(met);
 		Run(3);
@@ -210,5 +214,8 @@ public class EngineJobTests : World
 		Engine.RunFrame(0.01f);
 		Assert.InRange(Timer.deltaTime, 0.15f, 1);
 		Assert.InRange(Timer.ElapsedSeconds(), 0.15f, 2);
+		Timer.Reset();
+		Engine.RunFrame(0.01f);
+		Assert.InRange(Timer.deltaTime, 0, 0.15f);
 	}
 }
