@@ -75,10 +75,10 @@ public class Dialogue : _crDialogue
 		if(parchmentColor == Color.clear)
 			parchmentColor = parchment.color;
 		
-		// Must match the 1f passed to AnimateScale, so the wait covers the whole scale-up.
+		// The wait below covers the whole scale-up.
 		float duration = 1f;
 		AnimateScale.Do(WorldGUI.dialoguePanel.gameObject, EZAnimation.ANIM_MODE.FromTo, 
-            new Vector3(0.1f,0.1f,0.1f), new Vector3(1f,1f,1f), EZAnimation.elasticOut, 1f, 0, null, null);
+            new Vector3(0.1f,0.1f,0.1f), new Vector3(1f,1f,1f), EZAnimation.elasticOut, duration, 0, null, null);
 		
 		WorldGUI.dialoguePanel.Reveal();
 		ToggleConversationFeatures();
