@@ -32,14 +32,14 @@ public class Encounter : MonoBehaviour {
 	{
 		// Random.value lies in [0,1], so a likelihood of 0.25 passes about one entry in four.
 		if(!triggerOnEntrance || Random.value >= triggerLikelihood) return;
-		var foundTarget = col.transform.root.gameObject.tag;
-		if(foundTarget == "Player")
+		var rootTag = col.transform.root.gameObject.tag;
+		if(rootTag == "Player")
 		{
 			if(debug) print("is a player");
 			if(triggerOnPlayer)
 				StartCoroutine(DelayedInteract(col.transform.root));
 		}
-		else if(foundTarget == "NPC")
+		else if(rootTag == "NPC")
 		{
 			if(triggerOnNPC)
 			{

@@ -65,12 +65,12 @@ public class Waypoint : MonoBehaviour
 	
 	public Vector3 GetLocation(){
 	  if(HasZone()){ // Pick a random place in the zone
-	    Vector3 thisTransform = transform.position;
+	    Vector3 thisPosition = transform.position;
 	    // This picks a uniform point in a zoneX by zoneZ rectangle centred on the waypoint, at the
 	    // waypoint's height.
-	    return new Vector3(thisTransform.x + Random.Range((-zoneX)/2, (zoneX)/2),
-	                      thisTransform.y,
-	                      thisTransform.z + Random.Range((-zoneZ)/2, (zoneZ)/2));
+	    return new Vector3(thisPosition.x + Random.Range((-zoneX)/2, (zoneX)/2),
+	                      thisPosition.y,
+	                      thisPosition.z + Random.Range((-zoneZ)/2, (zoneZ)/2));
 	  }
 	  return transform.position;
 	}
