@@ -16,7 +16,7 @@ public class Persistent : MonoBehaviour {
 		 
 		 // Only the instance created in the first second survives. Copies in later-loaded scenes
 		 // destroy themselves.
-		 if(Time.time < 1.0d){
+		 if(Time.time < 1.0f){
 		  
 		  DontDestroyOnLoad(this);
 		  data = this;

@@ -45,7 +45,7 @@ public class SwingingDoor : MonoBehaviour {
 			// Detected a rigidbody attached to the collider
 			if(attachedRigidbody.gameObject.tag == "NPC"){
 			  // Valet detected, open door towards the valet
-			  Interact(inCollider.attachedRigidbody.transform);
+			  Interact(attachedRigidbody.transform);
 			}
 		}
 	}
